@@ -188,7 +188,10 @@ namespace XBeeLib
 
                 readData = new byte[j];
 
-                serialPort.Read(readData, 0, j);
+                if (j != 0)
+                {
+                    serialPort.Read(readData, 0, j);
+                }
                 // An overload is assumed when the buffer was within 100 bytes of ReadBufferSize.
                 // The bytes just read are then returned without parsing, so they are lost either
                 // way.
@@ -254,7 +257,7 @@ namespace XBeeLib
                 switch (readState)
                 {
                     case XBeeReadState.ReadDataSizeMSB:
-                        frameSize = (UInt16)(data << 2);
+                        frameSize = (UInt16)(data << 8);
                         readState = XBeeReadState.ReadDataSizeLSB;
                         break;
                     case XBeeReadState.ReadDataSizeLSB:
