@@ -69,7 +69,7 @@ namespace XBeeLib.Tests
 
                 // disconnectSerialPort()はログに書かずに閉じます。
                 rig.Connect();
-                string log = rig.Find<TextBox>("log_text_box").Text;
+                string log = rig.Log;
                 rig.Panel.disconnectSerialPort();
                 Assert.False(rig.Panel.serialPort.IsOpen);
                 Assert.Equal(2, disconnected);

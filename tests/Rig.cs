@@ -94,7 +94,7 @@ namespace XBeeLib.Tests
             return new byte[] { 0x7E, (byte)(data.Length >> 8), (byte)data.Length }.Concat(data).Concat(new[] { sum }).ToArray();
         }
 
-        /// <summary>パネルが書いたバイト列をn バイト受け取ります。</summary>
+        /// <summary>パネルが書いたバイト列をnバイト受け取ります。</summary>
         public byte[] Take(int n)
         {
             Assert.True(Wait(() => { lock (received) return received.Count >= n; }), "受信がたりません");
