@@ -874,7 +874,7 @@ namespace XBeeLib
             txPacket.Add((byte)XBeeTXCmdID.TX16BitRequestPacket);
 
             //4 フレームID
-            txPacket.Add((byte)(frameID));
+            txPacket.Add(frameID);
 
             //5-6 相手先アドレス
             txPacket.Add((byte)(address >> 8));
@@ -886,7 +886,7 @@ namespace XBeeLib
             //8- 送信データ
             for (int i = 0; i < data.Length; i++)
             {
-                txPacket.Add((byte)data[i]);
+                txPacket.Add(data[i]);
             }
 
             //チェックサムを追加
@@ -894,7 +894,7 @@ namespace XBeeLib
             {
                 checkSum -= (byte)txPacket[3 + i];
             }
-            txPacket.Add((byte)checkSum);
+            txPacket.Add(checkSum);
 
             // The returned frame ID is what a later TransmitStatusPacket carries in frameID to
             // match this send.
@@ -941,7 +941,7 @@ namespace XBeeLib
             txPacket.Add((byte)XBeeTXCmdID.TX64BitRequestPacket);
 
             //4 フレームID
-            txPacket.Add((byte)(frameID));
+            txPacket.Add(frameID);
 
             //5-12 相手先アドレス
             txPacket.Add((byte)(address >> 56));
@@ -959,7 +959,7 @@ namespace XBeeLib
             //14- 送信データ
             for (int i = 0; i < data.Length; i++)
             {
-                txPacket.Add((byte)data[i]);
+                txPacket.Add(data[i]);
             }
 
             //チェックサムを追加
@@ -967,7 +967,7 @@ namespace XBeeLib
             {
                 checkSum -= (byte)txPacket[3 + i];
             }
-            txPacket.Add((byte)checkSum);
+            txPacket.Add(checkSum);
 
             SendXBeeWithEscape(txPacket);
 
@@ -1049,12 +1049,12 @@ namespace XBeeLib
             atCommandPacket.Add((Byte)XBeeTXCmdID.ATCommand);
 
             //4 フレームID
-            atCommandPacket.Add((Byte)(frameID));
+            atCommandPacket.Add(frameID);
 
             //5- 送信データ
             for (int i = 0; i < data.Length; i++)
             {
-                atCommandPacket.Add((Byte)data[i]);
+                atCommandPacket.Add(data[i]);
             }
 
             //チェックサムを追加
