@@ -103,10 +103,6 @@ namespace XBeeLib
         {
             InitializeComponent();
 
-            // The selection below uses the first port only when at least one exists. Otherwise the
-            // combo box text stays empty.
-            int portCnt = SerialPort.GetPortNames().Length;
-
             // ASCII encoding affects only string reads and writes. This control reads and writes
             // raw bytes.
             serialPort.Encoding = System.Text.Encoding.ASCII;
@@ -116,7 +112,9 @@ namespace XBeeLib
             {
                 COMPortsComboBox.Items.Add(portName);
             }
-            if (portCnt != 0)
+            // The first port is selected only when at least one exists. Otherwise the
+            // combo box text stays empty.
+            if (portList.Length != 0)
             {
                 COMPortsComboBox.Text = portList[0];
             }
