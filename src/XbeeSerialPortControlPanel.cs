@@ -159,11 +159,11 @@ namespace XBeeLib
         {
             // RSSI is shown as a negative number. For example, a stored 40 shows "-40".
             rssiTextBox.Text = ((-lastRssi).ToString());
-            // The bar is 92 minus RSSI, clamped at 0, and matches rssiProgressBar.Maximum = 92.
+            // The bar is rssiProgressBar.Maximum (92) minus RSSI, clamped at 0.
             // For example, RSSI 40 gives 52. The initial lastRssi of 255 gives an empty bar.
-            if (lastRssi <= (255 - 163))
+            if (lastRssi <= rssiProgressBar.Maximum)
             {
-                rssiProgressBar.Value = 255 - 163 - lastRssi;
+                rssiProgressBar.Value = rssiProgressBar.Maximum - lastRssi;
             }
             else
             {
