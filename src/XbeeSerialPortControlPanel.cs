@@ -1016,7 +1016,7 @@ namespace XBeeLib
 
 
         /// <summary>
-        /// ATコマンドパケットを送ります。(sendAtCommandCreateATCommandData)で作成したものを使うといいです。
+        /// ATコマンドパケットを送ります。(CreateATCommandData)で作成したものを使うといいです。
         /// </summary>
         /// <param name="data"></param>
         /// <returns>フレームID。ATコマンドレスポンスパケットの受信で不明であるため送り側で使うことはたぶんない。</returns>
